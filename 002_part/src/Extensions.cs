@@ -11,6 +11,23 @@ internal static class Extensions
     }
 
     /// <summary>
+    /// The same number in every run, unlike string.GetHashCode, which .NET seeds per process; help
+    /// messages are stored under it.
+    /// </summary>
+    public static int GetStableHashCode(this string text)
+    {
+        unchecked
+        {
+            var hash = 17;
+            foreach (var c in text)
+            {
+                hash = hash * 31 + c;
+            }
+            return hash;
+        }
+    }
+
+    /// <summary>
     /// Display name for each strain; a new enum value must be added here or this throws.
     /// </summary>
     public static string GetName(this GanjaType type)

@@ -17,9 +17,9 @@ public abstract class Ganja
 	public abstract float SecondsUntilDead { get; set; }
 
 	/// <summary>
-	/// Only unsexed, unfertilized plants between Mature and Dead inclusive can be harvested, which
-	/// relies on the enum order of GrowthStage.
+	/// Only unfertilized females between Mature and Dead inclusive can be harvested, which relies on
+	/// the enum order of GrowthStage.
 	/// </summary>
-	public bool IsHarvestable => Sex == Sex.None && !IsFertilized && Stage >= GrowthStage.Mature && Stage <= GrowthStage.Dead;
+	public bool IsHarvestable => Sex == Sex.Female && !IsFertilized && Stage >= GrowthStage.Mature && Stage <= GrowthStage.Dead;
 	public Sex Sex { get; set; } = Sex.None;
 }

@@ -135,7 +135,7 @@ public class HelpPresenter : MonoBehaviour
     {
         // The hash of the text is the persisted key. Changing a message's wording makes it show
         // again.
-        var hashCode = message.GetHashCode();
+        var hashCode = message.GetStableHashCode();
         if (!Settings.IsMessageShown(hashCode))
         {
             Show(message);

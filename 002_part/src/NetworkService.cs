@@ -6,9 +6,10 @@ using UnityEngine.Networking;
 public class NetworkService
 {
 	/// <summary>
-	/// Every request sends the key in the x-api-key header.
+	/// Every request sends the key in the x-api-key header. HIGH_SCORE_SERVER, where set, points
+	/// it at another server.
 	/// </summary>
-	readonly Uri BaseUri = new Uri("https://func.game-backend.example");
+	readonly Uri BaseUri = new Uri(Environment.GetEnvironmentVariable("HIGH_SCORE_SERVER") ?? "https://func.game-backend.example");
 
 	public IEnumerator GetHighScores(string key, Action<string> callback)
 	{

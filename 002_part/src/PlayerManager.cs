@@ -61,7 +61,7 @@ public class PlayerManager : MonoBehaviour, IGameManager
 		Status = ManagerStatus.Started;
 	}
 
-	public void InitializeInput(PlayerInput playerInput)
+	public void InitializeInput(UnityEngine.InputSystem.PlayerInput playerInput)
 	{
 		// Maps are cached only on the first call; later PlayerInput instances reuse the first
 		// ones.

@@ -111,17 +111,17 @@ public class SettingsSubpopup : MonoBehaviour
     {
         // Help messages are tracked by the hash of their text. These keys must match the ones
         // HelpPresenter stores, so the text here must stay identical.
-        Settings.ResetMessageShown(Constants.Help.ChangingSeeds.GetHashCode());
-        Settings.ResetMessageShown(Constants.Help.CopsPrompt.GetHashCode());
-        Settings.ResetMessageShown(Constants.Help.DeerPrompt.GetHashCode());
-        Settings.ResetMessageShown(Constants.Help.Harvesting.GetHashCode());
-        Settings.ResetMessageShown(Constants.Help.Intro.GetHashCode());
-        Settings.ResetMessageShown(Constants.Help.MalePlantsPrompt.GetHashCode());
-        Settings.ResetMessageShown(Constants.Help.Movement.GetHashCode());
-        Settings.ResetMessageShown(Constants.Help.Planting.GetHashCode());
-        Settings.ResetMessageShown(Constants.Help.RushOrderPrompt.GetHashCode());
-        Settings.ResetMessageShown(Constants.Help.Seeds.GetHashCode());
-        Settings.ResetMessageShown(Constants.Help.SourDiesel.GetHashCode());
-        Settings.ResetMessageShown(Constants.Help.WhiteWidow.GetHashCode());
+        Settings.ResetMessageShown(Constants.Help.ChangingSeeds.GetStableHashCode());
+        Settings.ResetMessageShown(Constants.Help.CopsPrompt.GetStableHashCode());
+        Settings.ResetMessageShown(Constants.Help.DeerPrompt.GetStableHashCode());
+        Settings.ResetMessageShown(Constants.Help.Harvesting.GetStableHashCode());
+        Settings.ResetMessageShown(Constants.Help.Intro.GetStableHashCode());
+        Settings.ResetMessageShown(Constants.Help.MalePlantsPrompt.GetStableHashCode());
+        Settings.ResetMessageShown(Constants.Help.Movement.GetStableHashCode());
+        Settings.ResetMessageShown(Constants.Help.Planting.GetStableHashCode());
+        Settings.ResetMessageShown(Constants.Help.RushOrderPrompt.GetStableHashCode());
+        Settings.ResetMessageShown(Constants.Help.Seeds.GetStableHashCode());
+        Settings.ResetMessageShown(Constants.Help.SourDiesel.GetStableHashCode());
+        Settings.ResetMessageShown(Constants.Help.WhiteWidow.GetStableHashCode());
     }
 }

@@ -1,0 +1,8 @@
+/// <summary>
+/// Member names are the input action maps' names (see Constants).
+/// </summary>
+public enum ActionMap
+{
+	Player,
+	UI,
+}

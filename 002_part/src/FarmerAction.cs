@@ -1,0 +1,9 @@
+public enum FarmerAction
+{
+	None,
+	Plant,
+	Cut,
+	Harvest,
+	Bribe,
+	Shoo,
+}

@@ -1,0 +1,7 @@
+public enum RushOrderStatus
+{
+	Queued,
+	Active,
+	Fulfilled,
+	Failed,
+}

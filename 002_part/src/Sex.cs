@@ -1,0 +1,9 @@
+/// <summary>
+/// Females sort last.
+/// </summary>
+public enum Sex
+{
+	None,
+	Male,
+	Female,
+}
