@@ -13,6 +13,16 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scenes
 {
+    /// <summary>
+    /// The input actions asset: one for the whole run, as a project asset is, since PlayerManager
+    /// keeps the maps of the first farm it sees. "Action" sends its release too, which cancels the
+    /// action under way.
+    /// </summary>
+    private static readonly InputActionAsset Actions = new InputActionAsset(
+        new InputActionMap(Constants.PlayerActionMap, new InputAction("Move"), new InputAction("Action", true), new InputAction("NextSeed"),
+            new InputAction("PreviousSeed"), new InputAction("Menu"), new InputAction("Dismiss")),
+        new InputActionMap(Constants.UIActionMap, new InputAction("Navigate"), new InputAction("ReturnToGame")));
+
     public static void Startup()
     {
         // Managers' [RequireComponent]s bring the six managers.
@@ -90,11 +100,7 @@ public static class Scenes
         farmer.transform.position = Constants.FarmerStartPosition;
         farmer.transform.localScale = new Vector3(1.5f, 1.5f, 1);
 
-        // "Action" sends its release too, which cancels the action under way.
-        farmer.GetComponent<UnityEngine.InputSystem.PlayerInput>().actions = new InputActionAsset(
-            new InputActionMap(Constants.PlayerActionMap, new InputAction("Move"), new InputAction("Action", true), new InputAction("NextSeed"),
-                new InputAction("PreviousSeed"), new InputAction("Menu"), new InputAction("Dismiss")),
-            new InputActionMap(Constants.UIActionMap, new InputAction("Navigate"), new InputAction("ReturnToGame")));
+        farmer.GetComponent<UnityEngine.InputSystem.PlayerInput>().actions = Actions;
         farmer.GetComponent<PlayerInput>()
             .Set("MenuController", controller.GetComponent<MenuController>())
             .Set("HelpController", controller.GetComponent<HelpPresenter>())

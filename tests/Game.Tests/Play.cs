@@ -17,8 +17,9 @@ sealed class Play : IDisposable
     readonly TextWriter console = Console.Out;
     readonly StringWriter output = new StringWriter();
 
-    public Play(string dataPath = null, bool help = false, bool gamepad = false, string server = "http://127.0.0.1:9")
+    public Play(string dataPath = null, bool help = false, bool gamepad = false, string server = "http://127.0.0.1:9", string key = null)
     {
+        Environment.SetEnvironmentVariable("HIGH_SCORE_API_KEY", key);
         DataPath = dataPath ?? Directory.CreateTempSubdirectory().FullName;
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
         Environment.SetEnvironmentVariable("HIGH_SCORE_SERVER", server);
@@ -58,6 +59,24 @@ sealed class Play : IDisposable
             Assert.True(frames < seconds * 60, "timed out");
             Do("wait 0.01");
         }
+    }
+
+    /// <summary>Runs frames, giving the web requests real time, until the condition holds.</summary>
+    public void WaitForServer(Func<bool> condition)
+    {
+        for (var tries = 0; !condition(); tries++)
+        {
+            Assert.True(tries < 500, "no answer");
+            Thread.Sleep(10);
+            Do("wait 0.01");
+        }
+    }
+
+    /// <summary>Plays the day, then continues to the next once the result lets it.</summary>
+    public void PlayDayAndContinue()
+    {
+        PlayDay();
+        Do("wait 0.6", "click Continue");
     }
 
     /// <summary>Every plant from now on has this sex, or the factory's own draw again.</summary>

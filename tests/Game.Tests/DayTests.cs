@@ -1,0 +1,194 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Rush orders, cops and deer (day 2), and the ends of days and games.
+/// </summary>
+public class DayTests
+{
+    static RushOrderBanner Banner => Play.Find<RushOrderBanner>("RushOrderBanner(Clone)");
+
+    [Fact]
+    public void ARushOrderShowsWhenDueAndTheHarvestThatFulfilsItPaysTheBonus()
+    {
+        using var play = new Play();
+        play.Do("click Start");
+        play.PlayDayAndContinue();
+        Play.Sexes(0, Sex.Female);
+        play.Do("press NextSeed");
+        play.Plant(Play.Mounds[0]);
+        play.Plant(Play.Mounds[1]);
+        play.Do("wait 4");
+        var texts = Banner.GetComponentsInChildren<TMPro.TMP_Text>();
+        Assert.Equal("Purple Haze", texts[0].text);
+        Assert.Equal("x2", texts[1].text);
+        Assert.True(int.Parse(texts[2].text) < 25);
+
+        play.Harvest(Play.Mounds[0]);
+        Assert.Equal("x1", texts[1].text);
+        play.Harvest(Play.Mounds[1]);
+
+        Assert.Equal(-900 + 400 + 400 + 400, Managers.Player.Cash);
+        Assert.True(Banner.GetComponentInChildren<UnityEngine.UI.Toggle>().isOn);
+        Assert.Equal("--", texts[2].text);
+        Assert.Contains("[sound] Congrats", play.Output);
+        Assert.Contains((GanjaType.PurpleHaze, true), Managers.Level.LevelResults().Ganjas);
+    }
+
+    [Fact]
+    public void ARushOrderNotDeliveredInTimeFails()
+    {
+        using var play = new Play();
+        play.Do("click Start");
+        play.PlayDayAndContinue();
+
+        play.Do("wait 31");
+
+        Assert.Equal("<s>Purple Haze</s>", Banner.GetComponentsInChildren<TMPro.TMP_Text>()[0].text);
+        Assert.Contains("[sound] Fail", play.Output);
+    }
+
+    /// <summary>Day 2's cop comes at second 45, onto the one plant that will live long enough.</summary>
+    static GanjaGrower PlantForTheCop(Play play)
+    {
+        play.Do("click Start");
+        play.PlayDayAndContinue();
+        play.Do("wait 38");
+        var mound = Play.Mounds[3];
+        play.Plant(mound);
+        play.WaitUntil(() => mound.HasCop);
+        return mound;
+    }
+
+    [Fact]
+    public void ACopOnAPlantIsBribedWithAction()
+    {
+        using var play = new Play();
+        var mound = PlantForTheCop(play);
+        var cash = Managers.Player.Cash;
+
+        play.Hold(mound, 1);
+
+        Assert.False(mound.HasCop);
+        Assert.Equal(cash - 2000, Managers.Player.Cash);
+        Assert.Contains("Bribe", Play.Find("BadToast(Clone)").GetComponentInChildren<TMPro.TMP_Text>().text);
+        play.Do("wait 8");
+        Assert.Null(Play.Find("GameOver"));
+    }
+
+    [Fact]
+    public void AnUnbribedCopBustsTheFarmer()
+    {
+        using var play = new Play();
+        PlantForTheCop(play);
+
+        play.Do("wait 7");
+
+        Assert.Contains("busted", Play.Text("Info"));
+        Assert.Contains("Game Over", Play.Text("GameOverLabel"));
+    }
+
+    /// <summary>Day 2's deer comes at second 30.</summary>
+    static GanjaGrower PlantForTheDeer(Play play)
+    {
+        play.Do("click Start");
+        play.PlayDayAndContinue();
+        play.Do("wait 25");
+        var mound = Play.Mounds[3];
+        play.Plant(mound);
+        play.WaitUntil(() => mound.HasDeer);
+        return mound;
+    }
+
+    [Fact]
+    public void ADeerOnAPlantIsShooedWithAction()
+    {
+        using var play = new Play();
+        var mound = PlantForTheDeer(play);
+
+        play.Hold(mound, 1.3f);
+
+        Assert.False(mound.HasDeer);
+        Assert.Contains("[sound] Shoo", play.Output);
+        play.Do("wait 6");
+        Assert.True(mound.HasGanja);
+    }
+
+    [Fact]
+    public void ADeerLeftAloneEatsThePlant()
+    {
+        using var play = new Play();
+        var mound = PlantForTheDeer(play);
+
+        play.Do("wait 6");
+
+        Assert.False(mound.HasGanja);
+        Assert.False(mound.HasDeer);
+        Assert.Contains("[sound] Chomp", play.Output);
+    }
+
+    [Fact]
+    public void ADayEndedInTheBlackBanksTheCashShowsItsCropsAndContinuesToTheNextDay()
+    {
+        using var play = new Play();
+        play.Do("click Start");
+
+        play.PlayDay();
+
+        Assert.Contains("Good job", Play.Text("Info"));
+        Assert.Equal(7 * 400 - 600, Managers.Player.Savings);
+        play.Do("wait 0.3");
+        var shown = Play.Find("Crops").transform.childCount;
+        play.Do("wait 2");
+        Assert.InRange(shown, 1, 6);
+        Assert.Equal(7, Play.Find("Crops").transform.childCount);
+        play.Do("click Continue");
+        Assert.Equal(2, Managers.Level.Current);
+        Assert.Null(Play.Find("LevelResult"));
+        Assert.Equal("-$900", Play.Text("Cash"));
+    }
+
+    [Fact]
+    public void ADayEndedInTheRedIsGameOverAndWithSavingsTheInitialsKeepALocalHighScore()
+    {
+        using var play = new Play();
+        play.Do("click Start", "wait 61");
+        Assert.Contains("didn't save a penny", Play.Text("Info"));
+        Assert.Null(Play.Find("Initials"));
+        play.Do("click Continue");
+
+        play.Do("wait 0.1", "click Start");
+        play.PlayDayAndContinue();
+        play.Do("wait 61");
+        Assert.Contains("Good run", Play.Text("Info"));
+        play.Do("type Initials ZZ", "click Continue");
+
+        var scores = LocalHighScores.LoadHighScores(play.DataPath).Scores;
+        Assert.Equal(new[] { ("ZZ", 2200) }, scores.Select(s => (s.Name, s.Amount)));
+        play.Do("wait 0.1");
+        Assert.Equal(0, Managers.Level.Current);
+        Assert.NotNull(Play.Find("MainMenu"));
+    }
+
+    [Fact]
+    public void TheLastDayEndedInTheBlackWinsTheGame()
+    {
+        using var play = new Play();
+        play.Do("click Start");
+        for (var day = 1; day < 6; day++)
+        {
+            if (day == 4)
+            {
+                play.Do("press NextSeed", "press NextSeed");
+                Assert.Equal(GanjaType.SourDiesel, Play.Find<SeedSelector>("Farmer").CurrentGanjaType);
+                play.Do("press PreviousSeed", "press PreviousSeed");
+            }
+            play.PlayDayAndContinue();
+        }
+
+        play.PlayDay();
+
+        Assert.Contains("You Won!", Play.Text("GameOverLabel"));
+        Assert.Contains("retire", Play.Text("Info"));
+    }
+}
