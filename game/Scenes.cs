@@ -205,7 +205,7 @@ public static class Scenes
         Button("Close", settings, "Close", settings.Close);
 
         var content = Place("Content", highScores.transform, typeof(RectTransform), typeof(VerticalLayoutGroup));
-        var placeholder = Texts(Place("Placeholder", highScores.transform, typeof(RectTransform)), "Text").GetComponentInChildren<TMP_Text>();
+        var placeholder = Place("Placeholder", highScores.transform, typeof(RectTransform), typeof(TMP_Text)).GetComponent<TMP_Text>();
         placeholder.text = "No high scores yet";
         highScores
             .Set("MainMenuPopup", mainMenu)
