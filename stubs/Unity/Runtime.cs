@@ -176,6 +176,8 @@ namespace UnityEngine
 
         public static event Func<bool> wantsToQuit;
 
+        internal static void Clear() => wantsToQuit = null;
+
         /// <summary>Asks every wantsToQuit handler; when all agree, the program ends.</summary>
         public static void Quit()
         {

@@ -168,6 +168,24 @@ public class DayTests
         play.Do("wait 0.1");
         Assert.Equal(0, Managers.Level.Current);
         Assert.NotNull(Play.Find("MainMenu"));
+        Assert.Contains("--- Level 1 ---", File.ReadAllText(Path.Combine(play.DataPath, "Logs", "ganja.log")));
+    }
+
+    [Fact]
+    public void ADayEndedWithCashAtExactlyZeroIsGameOver()
+    {
+        using var play = new Play();
+        play.Do("click Start");
+        play.Plant(Play.Mounds[0]);
+        play.Plant(Play.Mounds[1]);
+        play.Harvest(Play.Mounds[0]);
+        play.Harvest(Play.Mounds[1]);
+        Assert.Equal(0, Managers.Player.Cash);
+
+        play.Do("wait 55");
+
+        Assert.Contains("Game Over", Play.Text("GameOverLabel"));
+        Assert.Null(Play.Find("LevelResult"));
     }
 
     [Fact]

@@ -63,6 +63,22 @@ public sealed class HighScoreTests : IDisposable
     }
 
     [Fact]
+    public void ASavingThatOnlyTiesTheLowestOfTenIsNotPosted()
+    {
+        File.WriteAllText(file, JsonConvert.SerializeObject(Enumerable.Range(0, 10).Select(i => new HighScore("N" + i, 2200 + i))));
+        using var play = new Play(server: url, key: Key);
+        play.WaitForServer(() => Managers.Data.GlobalHighScores.Count == 10);
+        play.Do("click Start");
+        play.PlayDayAndContinue();
+
+        play.Do("wait 61", "type Initials ZZ", "click Continue");
+        Thread.Sleep(500);
+
+        Assert.DoesNotContain("\"ZZ\"", File.ReadAllText(file));
+        Assert.Equal("ZZ", LocalHighScores.LoadHighScores(play.DataPath).Scores.Single().Name);
+    }
+
+    [Fact]
     public void WithNoKeyTheServerRefusesTheListStaysEmptyAndStartupCompletes()
     {
         using var play = new Play(server: url);
