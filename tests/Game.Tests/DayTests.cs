@@ -48,15 +48,18 @@ public class DayTests
         Assert.Contains("[sound] Fail", play.Output);
     }
 
-    /// <summary>Day 2's cop comes at second 45, onto the one plant that will live long enough.</summary>
-    static GanjaGrower PlantForTheCop(Play play)
+    /// <summary>
+    /// Day 2's deer comes at second 30 and its cop at 45, each onto the one plant, planted seven
+    /// seconds before, that will live long enough.
+    /// </summary>
+    static GanjaGrower PlantBefore(Play play, int second, Func<GanjaGrower, bool> arrived)
     {
         play.Do("click Start");
         play.PlayDayAndContinue();
-        play.Do("wait 38");
+        play.Do($"wait {second - 7}");
         var mound = Play.Mounds[3];
         play.Plant(mound);
-        play.WaitUntil(() => mound.HasCop);
+        play.WaitUntil(() => arrived(mound));
         return mound;
     }
 
@@ -64,7 +67,7 @@ public class DayTests
     public void ACopOnAPlantIsBribedWithAction()
     {
         using var play = new Play();
-        var mound = PlantForTheCop(play);
+        var mound = PlantBefore(play, 45, m => m.HasCop);
         var cash = Managers.Player.Cash;
 
         play.Hold(mound, 1);
@@ -80,7 +83,7 @@ public class DayTests
     public void AnUnbribedCopBustsTheFarmer()
     {
         using var play = new Play();
-        PlantForTheCop(play);
+        PlantBefore(play, 45, m => m.HasCop);
 
         play.Do("wait 7");
 
@@ -88,23 +91,11 @@ public class DayTests
         Assert.Contains("Game Over", Play.Text("GameOverLabel"));
     }
 
-    /// <summary>Day 2's deer comes at second 30.</summary>
-    static GanjaGrower PlantForTheDeer(Play play)
-    {
-        play.Do("click Start");
-        play.PlayDayAndContinue();
-        play.Do("wait 25");
-        var mound = Play.Mounds[3];
-        play.Plant(mound);
-        play.WaitUntil(() => mound.HasDeer);
-        return mound;
-    }
-
     [Fact]
     public void ADeerOnAPlantIsShooedWithAction()
     {
         using var play = new Play();
-        var mound = PlantForTheDeer(play);
+        var mound = PlantBefore(play, 30, m => m.HasDeer);
 
         play.Hold(mound, 1.3f);
 
@@ -118,7 +109,7 @@ public class DayTests
     public void ADeerLeftAloneEatsThePlant()
     {
         using var play = new Play();
-        var mound = PlantForTheDeer(play);
+        var mound = PlantBefore(play, 30, m => m.HasDeer);
 
         play.Do("wait 6");
 
