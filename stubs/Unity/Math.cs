@@ -136,8 +136,6 @@ namespace UnityEngine
             t = Mathf.Clamp(t, 0, 1);
             return a + (b - a) * t;
         }
-
-        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
     }
 
     public struct Color
@@ -148,7 +146,6 @@ namespace UnityEngine
 
         public static Color gray => new Color(.5f, .5f, .5f);
         public static Color darkGreen => new Color(0, .39f, 0);
-        public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 
     public struct Bounds

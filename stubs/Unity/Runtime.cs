@@ -100,7 +100,6 @@ namespace UnityEngine
         public float speed { get; set; } = 1;
 
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out var value) && value;
         public int GetLayerIndex(string layerName) => 0;
         public void Play(string stateName, int layer) { }
     }
