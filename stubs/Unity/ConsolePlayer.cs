@@ -25,12 +25,13 @@ namespace UnityEngine
                 Application.Quit();
         }
 
+        /// <summary>Loads the scene and runs half a second of start-up before the first command.</summary>
         public static void Boot(string firstScene, bool gamepad)
         {
             Gamepad.current = gamepad ? new Gamepad() : null;
             SceneManager.LoadScene(firstScene);
             SceneManager.LoadPending();
-            Engine.Frame();
+            Execute("wait 0.5");
         }
 
         public static void Execute(string line)

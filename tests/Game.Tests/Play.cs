@@ -33,7 +33,6 @@ sealed class Play : IDisposable
         }
         Program.RegisterScenes();
         ConsolePlayer.Boot("Startup", gamepad);
-        Do("wait 0.1");
     }
 
     public string DataPath { get; }
