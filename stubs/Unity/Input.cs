@@ -68,23 +68,7 @@ namespace UnityEngine.InputSystem
             if (action == null || (value is false && !action.pressAndRelease))
                 return action != null;
             foreach (var component in gameObject.GetComponents<MonoBehaviour>())
-            {
-                for (var type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
-                {
-                    var method = type.GetMethod("On" + actionName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-                    if (method == null)
-                        continue;
-                    try
-                    {
-                        method.Invoke(component, method.GetParameters().Length == 0 ? null : new object[] { new InputValue(value) });
-                    }
-                    catch (System.Reflection.TargetInvocationException e)
-                    {
-                        Engine.Fail(e.InnerException);
-                    }
-                    break;
-                }
-            }
+                Engine.Send(component, "On" + actionName, new InputValue(value));
             return true;
         }
     }
