@@ -1,5 +1,6 @@
 // Stand-in for Unity's Input System package (not Unity): a PlayerInput holding action maps, whose
-// actions the console player sends as "Send Messages" does, and a gamepad whose motors print.
+// actions the console player sends as "Send Messages" does (a disabled map cancels its actions in
+// progress), and a gamepad whose motors print.
 using System;
 using System.Linq;
 
@@ -16,6 +17,11 @@ namespace UnityEngine.InputSystem
 
         public string name { get; }
         internal bool pressAndRelease;
+        /// <summary>
+        /// The value of the action in progress: a Vector2 that is not zero, or a press-and-release
+        /// button's press.
+        /// </summary>
+        internal object held;
     }
 
     public class InputActionMap
@@ -31,7 +37,14 @@ namespace UnityEngine.InputSystem
         public string name { get; }
         public bool enabled { get; private set; }
         public void Enable() => enabled = true;
-        public void Disable() => enabled = false;
+
+        /// <summary>As the Input System does, cancels the map's actions in progress.</summary>
+        public void Disable()
+        {
+            enabled = false;
+            foreach (var action in actions.Where(a => a.held != null))
+                PlayerInput.Cancel(this, action);
+        }
     }
 
     public class InputActionAsset
@@ -65,11 +78,30 @@ namespace UnityEngine.InputSystem
         internal bool Send(string actionName, object value)
         {
             var action = actions.maps.Where(m => m.enabled).SelectMany(m => m.actions).FirstOrDefault(a => a.name == actionName);
-            if (action == null || (value is false && !action.pressAndRelease))
-                return action != null;
+            if (action != null)
+                Deliver(action, value);
+            return action != null;
+        }
+
+        void Deliver(InputAction action, object value)
+        {
+            if (value is false && !action.pressAndRelease)
+                return;
+            action.held = value is true && action.pressAndRelease || value is Vector2 v && v != Vector2.zero ? value : null;
             foreach (var component in gameObject.GetComponents<MonoBehaviour>())
-                Engine.Send(component, "On" + actionName, new InputValue(value));
-            return true;
+                Engine.Send(component, "On" + action.name, new InputValue(value));
+        }
+
+        /// <summary>
+        /// Sends a canceled action, as "Send Messages" does, to the PlayerInputs that hold its map:
+        /// a Vector2's zero, a button's release.
+        /// </summary>
+        internal static void Cancel(InputActionMap map, InputAction action)
+        {
+            var cancel = action.held is Vector2 ? (object)Vector2.zero : false;
+            foreach (var player in Engine.All().Select(go => go.GetComponent<PlayerInput>()).Where(p => p && p.actions.maps.Contains(map)).ToList())
+                player.Deliver(action, cancel);
+            action.held = null;
         }
     }
 

@@ -1,8 +1,10 @@
 // Stand-in for UnityWebRequest and Unity Gaming Services (not Unity). Web requests are real HTTP
-// requests; the services answer here: sign-in always succeeds, and Cloud Code runs the game's one
-// module function, which hands out the high-score key from the HIGH_SCORE_API_KEY variable.
+// requests, each waited for; the services answer here: sign-in always succeeds, and Cloud Code runs
+// the game's one module function, which hands out the high-score key from the HIGH_SCORE_API_KEY
+// variable.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -35,25 +37,23 @@ namespace UnityEngine.Networking
 
         public void SetRequestHeader(string name, string value) => message.Headers.TryAddWithoutValidation(name, value);
 
-        /// <summary>Done when the answer has come, or the connection failed.</summary>
+        /// <summary>
+        /// Waits for the answer (or the connection's failure, or the client's timeout), so the
+        /// operation is done by the next frame however fast the frames run.
+        /// </summary>
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            var operation = new UnityWebRequestAsyncOperation();
-            Task.Run(async () =>
+            try
             {
-                try
-                {
-                    using var answer = await client.SendAsync(message);
-                    downloadHandler.text = await answer.Content.ReadAsStringAsync();
-                    result = answer.IsSuccessStatusCode ? Result.Success : Result.ProtocolError;
-                }
-                catch (Exception)
-                {
-                    result = Result.ConnectionError;
-                }
-                operation.isDone = true;
-            });
-            return operation;
+                using var answer = client.Send(message);
+                downloadHandler.text = new StreamReader(answer.Content.ReadAsStream()).ReadToEnd();
+                result = answer.IsSuccessStatusCode ? Result.Success : Result.ProtocolError;
+            }
+            catch (Exception)
+            {
+                result = Result.ConnectionError;
+            }
+            return new UnityWebRequestAsyncOperation { isDone = true };
         }
 
         public void Dispose() => message.Dispose();

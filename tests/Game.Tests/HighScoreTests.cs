@@ -35,7 +35,6 @@ public sealed class HighScoreTests : IDisposable
         using var play = new Play(server: url, key: Key);
         File.WriteAllText(Path.Combine(play.DataPath, "ganja-farmer-high-scores.json"),
             JsonConvert.SerializeObject(new LocalHighScores { Scores = new[] { new HighScore("CC", 50), new HighScore("DD", 70) } }));
-        play.WaitForServer(() => Managers.Data.GlobalHighScores.Count == 2);
 
         play.Do("click HighScores");
         Assert.Equal("Global High Scores", Play.Text("Title"));
@@ -51,12 +50,9 @@ public sealed class HighScoreTests : IDisposable
     public void AGameOverWithEnoughSavingsPostsTheScoreAndTheRefreshedListShowsIt()
     {
         using var play = new Play(server: url, key: Key);
-        play.WaitForServer(() => Managers.Data.GlobalHighScores.Count == 2);
         play.Do("click Start");
         play.PlayDayAndContinue();
         play.Do("wait 61", "type Initials ZZ", "click Continue");
-
-        play.WaitForServer(() => Managers.Data.GlobalHighScores.Count == 3);
 
         Assert.Equal(("ZZ", 2200), Managers.Data.GlobalHighScores.Select(s => (s.Name, s.Amount)).First());
         Assert.Contains("\"ZZ\"", File.ReadAllText(file));
@@ -67,12 +63,11 @@ public sealed class HighScoreTests : IDisposable
     {
         File.WriteAllText(file, JsonConvert.SerializeObject(Enumerable.Range(0, 10).Select(i => new HighScore("N" + i, 2200 + i))));
         using var play = new Play(server: url, key: Key);
-        play.WaitForServer(() => Managers.Data.GlobalHighScores.Count == 10);
+        Assert.Equal(10, Managers.Data.GlobalHighScores.Count);
         play.Do("click Start");
         play.PlayDayAndContinue();
 
         play.Do("wait 61", "type Initials ZZ", "click Continue");
-        Thread.Sleep(500);
 
         Assert.DoesNotContain("\"ZZ\"", File.ReadAllText(file));
         Assert.Equal("ZZ", LocalHighScores.LoadHighScores(play.DataPath).Scores.Single().Name);
@@ -83,8 +78,7 @@ public sealed class HighScoreTests : IDisposable
     {
         using var play = new Play(server: url);
 
-        play.WaitForServer(() => play.Output.Contains("High scores retrieved"));
-
+        Assert.Contains("High scores retrieved", play.Output);
         Assert.Contains("[logged] CloudCodeException", play.Output);
         Assert.Empty(Managers.Data.GlobalHighScores);
         Assert.NotNull(Play.Find("MainMenu"));

@@ -54,6 +54,21 @@ public class MenuTests
     }
 
     [Fact]
+    public void OpeningTheMenuCancelsAHeldMoveAndTheActionUnderWay()
+    {
+        using var play = new Play();
+        play.Do("click Start", "move 1 0", "wait 0.05", "press Menu", "move 0 0", "wait 0.5", "click Start", "wait 1");
+        Assert.Contains("[player] Move is not in an enabled action map", play.Output);
+        var farmer = Play.Find("Farmer").transform;
+        Assert.InRange(farmer.position.x, 0.1f, 0.5f);
+
+        var mound = Play.Mounds[3];
+        play.WalkTo(mound);
+        play.Do("press Action", "wait 0.1", "press Menu", "wait 0.5", "click Start", "wait 1");
+        Assert.False(mound.HasGanja);
+    }
+
+    [Fact]
     public void SettingsActAtOnceAreSavedOnCloseAndResetHelpLetsItShowAgain()
     {
         using (var play = new Play())

@@ -60,17 +60,6 @@ sealed class Play : IDisposable
         }
     }
 
-    /// <summary>Runs frames, giving the web requests real time, until the condition holds.</summary>
-    public void WaitForServer(Func<bool> condition)
-    {
-        for (var tries = 0; !condition(); tries++)
-        {
-            Assert.True(tries < 500, "no answer");
-            Thread.Sleep(10);
-            Do("wait 0.01");
-        }
-    }
-
     /// <summary>Plays the day, then continues to the next once the result lets it.</summary>
     public void PlayDayAndContinue()
     {
