@@ -28,7 +28,7 @@ public class DayTests
         Assert.Equal("x1", texts[1].text);
         play.Harvest(Play.Mounds[1]);
 
-        Assert.Equal(-900 + 400 + 400 + 400, Managers.Player.Cash);
+        Assert.Equal(-6000 + 2500 + 2500 + 2500, Managers.Player.Cash);
         Assert.True(Banner.GetComponentInChildren<UnityEngine.UI.Toggle>().isOn);
         Assert.Equal("--", texts[2].text);
         Assert.Contains("[sound] Congrats", play.Output);
@@ -127,7 +127,7 @@ public class DayTests
         play.PlayDay();
 
         Assert.Contains("Good job", Play.Text("Info"));
-        Assert.Equal(7 * 400 - 600, Managers.Player.Savings);
+        Assert.Equal(7 * 2500 - 4000, Managers.Player.Savings);
         play.Do("wait 0.3");
         var shown = Play.Find("Crops").transform.childCount;
         play.Do("wait 2");
@@ -136,7 +136,7 @@ public class DayTests
         play.Do("click Continue");
         Assert.Equal(2, Managers.Level.Current);
         Assert.Null(Play.Find("LevelResult"));
-        Assert.Equal("-$900", Play.Text("Cash"));
+        Assert.Equal("-$6,000", Play.Text("Cash"));
     }
 
     [Fact]
@@ -155,7 +155,7 @@ public class DayTests
         play.Do("type Initials ZZ", "click Continue");
 
         var scores = LocalHighScores.LoadHighScores(play.DataPath).Scores;
-        Assert.Equal(new[] { ("ZZ", 2200) }, scores.Select(s => (s.Name, s.Amount)));
+        Assert.Equal(new[] { ("ZZ", 13500) }, scores.Select(s => (s.Name, s.Amount)));
         play.Do("wait 0.1");
         Assert.Equal(0, Managers.Level.Current);
         Assert.NotNull(Play.Find("MainMenu"));

@@ -14,7 +14,7 @@ public class FieldTests
         play.Do("click Start", "wait 2");
 
         Assert.Equal(7, Play.Mounds.Count);
-        Assert.Equal("-$600", Play.Text("Cash"));
+        Assert.Equal("-$4,000", Play.Text("Cash"));
         Assert.Equal("money-red", Play.Find<TMPro.TMP_Text>("Cash").colorGradientPreset.name);
         Assert.Contains("[music] Green Acres Groove", play.Output);
         Assert.Equal("Green Acres Groove", Play.Text("Track"));
@@ -99,10 +99,10 @@ public class FieldTests
 
         play.Harvest(mound);
 
-        Assert.Equal(-300, Managers.Player.Cash);
+        Assert.Equal(-2000, Managers.Player.Cash);
         Assert.Contains("[sound] Money", play.Output);
         Assert.Contains("OG Kush", Play.Find("GoodToast(Clone)").GetComponentsInChildren<TMPro.TMP_Text>()[0].text);
-        Assert.Contains("300", Play.Find("GoodToast(Clone)").GetComponentsInChildren<TMPro.TMP_Text>()[1].text);
+        Assert.Contains(2000.ToString("C0"), Play.Find("GoodToast(Clone)").GetComponentsInChildren<TMPro.TMP_Text>()[1].text);
         Assert.False(mound.HasGanja);
         Assert.Equal(new[] { (GanjaType.OGKush, false) }, Managers.Level.LevelResults().Ganjas);
     }
@@ -122,7 +122,7 @@ public class FieldTests
 
         Assert.False(mound.HasGanja);
         Assert.Contains("[sound] Cutting", play.Output);
-        Assert.Equal(-600, Managers.Player.Cash);
+        Assert.Equal(-4000, Managers.Player.Cash);
     }
 
     [Fact]
@@ -147,6 +147,6 @@ public class FieldTests
         Assert.Contains("[sound] Hiss", play.Output);
         play.Hold(female, 0.2f);
         Assert.False(female.HasGanja);
-        Assert.Equal(-600, Managers.Player.Cash);
+        Assert.Equal(-4000, Managers.Player.Cash);
     }
 }

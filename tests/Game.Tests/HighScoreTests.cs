@@ -54,14 +54,14 @@ public sealed class HighScoreTests : IDisposable
         play.PlayDayAndContinue();
         play.Do("wait 61", "type Initials ZZ", "click Continue");
 
-        Assert.Equal(("ZZ", 2200), Managers.Data.GlobalHighScores.Select(s => (s.Name, s.Amount)).First());
+        Assert.Equal(("ZZ", 13500), Managers.Data.GlobalHighScores.Select(s => (s.Name, s.Amount)).First());
         Assert.Contains("\"ZZ\"", File.ReadAllText(file));
     }
 
     [Fact]
     public void ASavingThatOnlyTiesTheLowestOfTenIsNotPosted()
     {
-        File.WriteAllText(file, JsonConvert.SerializeObject(Enumerable.Range(0, 10).Select(i => new HighScore("N" + i, 2200 + i))));
+        File.WriteAllText(file, JsonConvert.SerializeObject(Enumerable.Range(0, 10).Select(i => new HighScore("N" + i, 13500 + i))));
         using var play = new Play(server: url, key: Key);
         Assert.Equal(10, Managers.Data.GlobalHighScores.Count);
         play.Do("click Start");

@@ -17,7 +17,7 @@ public class StartupTests
         Assert.Contains("[music] Sunup Serenade", lines);
         Assert.NotNull(Play.Find("MainMenu"));
         Assert.Equal(6, Managers.Config.NumberOfLevels);
-        Assert.Equal(600, Managers.Config.GetLevelConfig(1).CashGoal);
-        Assert.Equal(300, Managers.Config.GetGanjaConfig(GanjaType.OGKush).CashValue);
+        Assert.Equal(4000, Managers.Config.GetLevelConfig(1).CashGoal);
+        Assert.Equal(2000, Managers.Config.GetGanjaConfig(GanjaType.OGKush).CashValue);
     }
 }
