@@ -37,8 +37,9 @@ public static class Scenes
         Place("Main Camera", null, typeof(Camera)).transform.position = new Vector3(0, 0, -10);
         BuildAudio();
 
-        var field = Sprite(Place("Field", null), 3, 1.8f);
-        field.transform.position = new Vector3(0, -0.35f);
+        // The farmer reaches with the top of its sprite, so the field runs on below the bottom row.
+        var field = Sprite(Place("Field", null), 3, 2);
+        field.transform.position = new Vector3(0, -0.45f);
 
         var canvas = Place("Canvas", null, typeof(RectTransform), typeof(Canvas)).GetComponent<Canvas>();
         var controller = Place("GameController", null, typeof(GameController), typeof(FieldGenerator), typeof(MenuController),

@@ -41,7 +41,7 @@ public class ClosestMound : MonoBehaviour
         {
             float distance = Vector3.Distance(
                 mound.transform.position,
-  transform.position +baseOffset);
+  transform.position - baseOffset);
 
             if (distance < minDistance)
             {

@@ -17,8 +17,18 @@ public class DataManager : MonoBehaviour, IGameManager
 
     public async void Start()
     {
-        await UnityServices.InitializeAsync();
-        await AuthenticationService.Instance.SignInAnonymouslyAsync();
+        try
+        {
+            await UnityServices.InitializeAsync();
+            await AuthenticationService.Instance.SignInAnonymouslyAsync();
+        }
+        catch (Exception ex)
+        {
+            // Offline or refused: logged, and an empty key still ends AwaitKey's wait.
+            Debug.LogException(ex);
+            key = "";
+            return;
+        }
         // A null result becomes empty, so AwaitKey stops waiting even when no key was obtained.
         key = await GetApiKey() ?? "";
     }

@@ -116,8 +116,10 @@ public class GameController : MonoBehaviour
     {
         currentSecond = 0;
         // Set to -1 rather than the sentinel; neither countdown branch fires on it, so a leftover
-        // countdown is still stopped.
+        // countdown is still stopped, and a deer's pending eat is dropped with its field.
         copTimeLeft = -1;
+        deerTimeLeft = -1;
+        eaten = false;
 
         ganjaGrowers = null;
         Managers.Audio.PlayLevelMusic();

@@ -62,9 +62,9 @@ public class GameOverResultPopup : Popup
         if (Time.unscaledTime - this.openTime < MinWait)
             return;
 
-        // Scores are saved and posted only when initials were entered; otherwise the game just
-        // returns to the farm.
-        if (string.IsNullOrWhiteSpace(Settings.PlayerInitials) == false)
+        // Scores are saved and posted only when initials were asked for (savings above zero) and
+        // entered; otherwise the game just returns to the farm.
+        if (Managers.Player.Savings > 0 && string.IsNullOrWhiteSpace(Settings.PlayerInitials) == false)
         {
             LocalHighScores.SaveHighScores(Application.persistentDataPath);
             Managers.Data.PostHighScore(new HighScore(Settings.PlayerInitials, Managers.Player.Savings));

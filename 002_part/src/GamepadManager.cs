@@ -41,14 +41,18 @@ internal class HasGamepad : MonoBehaviour, IGamepadManager
 {
     private bool pulsing;
     /// <summary>
-    /// Shared by all pulse coroutines, so starting a new pulse moves the deadline for any pulse
-    /// still running.
+    /// The deadline of the one pulse running; a new pulse stops the one before it.
     /// </summary>
     private float stopPulsingTime;
+    private Coroutine pulse;
     
     public void StartPulsing(float intensity, float duration) 
     {
-        StartCoroutine(PulseUntil(intensity, duration));
+        if (pulse != null)
+        {
+            StopCoroutine(pulse);
+        }
+        pulse = StartCoroutine(PulseUntil(intensity, duration));
     }
 
     public void StopPulsing()

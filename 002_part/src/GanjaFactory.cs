@@ -18,7 +18,11 @@ public class GanjaFactory : MonoBehaviour
 
 	private void Start()
 	{
-		Shuffle(sexes);
+		// Only before the first round, so a round under way keeps its ratio.
+		if (usedSexes == 0)
+		{
+			Shuffle(sexes);
+		}
 	}
 
 	public Ganja Create(GanjaType ganjaType)

@@ -72,6 +72,9 @@ public class HighScoresSubpopup : MonoBehaviour
         var localHighScores = LocalHighScores.LoadHighScores(Application.persistentDataPath);
         if (localHighScores == null)
         {
+            // No score saved yet: the rows go and the placeholder shows.
+            PlaceholderText.gameObject.SetActive(true);
+            InsertHighScores(new HighScore[0]);
             return;
         }
         PlaceholderText.gameObject.SetActive(false);

@@ -19,11 +19,14 @@ public class SunController : MonoBehaviour
     float dayDurationInSeconds;
 
     /// <summary>
-    /// A new moon is created each time this is enabled.
+    /// The moon is created when this is first enabled and kept after that.
     /// </summary>
     void OnEnable()
     {
-        sun = Instantiate(SunPrefab, transform);
+        if (sun == null)
+        {
+            sun = Instantiate(SunPrefab, transform);
+        }
     }
 
     void Update()

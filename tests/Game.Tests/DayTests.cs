@@ -119,6 +119,29 @@ public class DayTests
     }
 
     [Fact]
+    public void ADeerWhoseCountdownEndsWithTheDayEatsNothingOnTheNextDaysField()
+    {
+        using var play = new Play();
+        Managers.Config.GetLevelConfig(1).Deer = new List<int> { 56 };
+        play.Do("click Start", "press NextSeed");
+        var start = Time.time;
+        play.Plant(Play.Mounds[0]);
+        play.Plant(Play.Mounds[1]);
+        play.Harvest(Play.Mounds[0]);
+        play.Harvest(Play.Mounds[1]);
+        play.WaitUntil(() => Time.time - start > 49, 60);
+        var mound = Play.Mounds[3];
+        play.Plant(mound);
+        play.WaitUntil(() => mound.HasDeer);
+        play.WaitUntil(() => Play.Find("LevelResult") != null);
+
+        play.Do("wait 0.6", "click Continue", "wait 3");
+
+        Assert.Equal(2, Managers.Level.Current);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void ADayEndedInTheBlackBanksTheCashShowsItsCropsAndContinuesToTheNextDay()
     {
         using var play = new Play();

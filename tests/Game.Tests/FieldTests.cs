@@ -39,6 +39,7 @@ public class FieldTests
 
         var mound = Play.Mounds[5];
         play.WalkTo(mound);
+        Assert.True(farmer.position.y < mound.transform.position.y);
         var highlight = Play.Find("MoundHighlight(Clone)");
         Assert.Equal(mound.transform, highlight.transform.parent);
         play.Do("move 0 1", "wait 0.05", "move 0 0");

@@ -33,15 +33,18 @@ public sealed class HighScoreTests : IDisposable
     public void TheGlobalListComesFromTheServerAndTheLocalListFromItsFileHighestFirst()
     {
         using var play = new Play(server: url, key: Key);
-        File.WriteAllText(Path.Combine(play.DataPath, "ganja-farmer-high-scores.json"),
-            JsonConvert.SerializeObject(new LocalHighScores { Scores = new[] { new HighScore("CC", 50), new HighScore("DD", 70) } }));
 
         play.Do("click HighScores");
         Assert.Equal("Global High Scores", Play.Text("Title"));
         Assert.Equal(new[] { "BB", "AA" }, Rows());
         Assert.Null(Play.Find("Placeholder"));
-
         play.Do("click ToggleLocalGlobal");
+        Assert.Empty(Rows());
+        Assert.NotNull(Play.Find("Placeholder"));
+
+        File.WriteAllText(Path.Combine(play.DataPath, "ganja-farmer-high-scores.json"),
+            JsonConvert.SerializeObject(new LocalHighScores { Scores = new[] { new HighScore("CC", 50), new HighScore("DD", 70) } }));
+        play.Do("click ToggleLocalGlobal", "click ToggleLocalGlobal");
         Assert.Equal("Local High Scores", Play.Text("Title"));
         Assert.Equal(new[] { "DD", "CC" }, Rows());
     }

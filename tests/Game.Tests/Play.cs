@@ -11,7 +11,7 @@ using Xunit;
 /// </summary>
 sealed class Play : IDisposable
 {
-    /// <summary>The farmer reaches this far below its centre (ClosestMound).</summary>
+    /// <summary>The farmer reaches this far above its centre (ClosestMound).</summary>
     const float Reach = 0.234f;
 
     readonly TextWriter console = Console.Out;
@@ -88,7 +88,7 @@ sealed class Play : IDisposable
             Do($"move {Math.Sign(dx)} 0");
             WaitUntil(() => Math.Abs(mound.transform.position.x - farmer.position.x) <= 0.04f, 2);
         }
-        Do($"move 0 {Math.Sign(mound.transform.position.y + Reach - farmer.position.y)}");
+        Do($"move 0 {Math.Sign(mound.transform.position.y - Reach - farmer.position.y)}");
         WaitUntil(() => Selector.InRangeOfMound && Selector.GanjaGrower == mound, 2);
         Do("move 0 0");
     }
