@@ -212,7 +212,7 @@ public class GameController : MonoBehaviour
         }
     }
 
-    IEnumerator GamWonMusicAndSound()
+    IEnumerator GameWonMusicAndSound()
     {
         Managers.Audio.FadeOutMusic();
 
@@ -446,7 +446,7 @@ public class GameController : MonoBehaviour
 
         if (won)
         {
-            StartCoroutine(GamWonMusicAndSound());
+            StartCoroutine(GameWonMusicAndSound());
             menuController.OpenGameWonResult(
                 $"Amazing, Farmer! You've successfully paid off all your debts! " +
                 $"Maybe it's time to retire to the country with your {Managers.Player.Savings:C0}...");

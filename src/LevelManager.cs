@@ -23,7 +23,7 @@ public class LevelManager : MonoBehaviour, IGameManager
         /// Entries are ordered by the time they were recorded, so the queue replays the harvest in
         /// the order it happened.
         /// </summary>
-        public Queue<(GanjaType ganjType, bool wasBonus)> Ganjas { get; private set; } = new();
+        public Queue<(GanjaType ganjaType, bool wasBonus)> Ganjas { get; private set; } = new();
         
         public LevelResult(LevelDetail levelDetail)
         {
