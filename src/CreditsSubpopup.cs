@@ -45,7 +45,7 @@ public class CreditsSubpopup : MonoBehaviour
 
 
         // With direction 1 this sets an upward velocity of 500.
-        this.ScrollArea.velocity = new Vector2(0, (float)direction * ScrollRate);
+        this.ScrollArea.velocity = new Vector2(0, direction * ScrollRate);
     }
 
     public void Open()

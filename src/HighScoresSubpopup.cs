@@ -78,8 +78,7 @@ public class HighScoresSubpopup : MonoBehaviour
             return;
         }
         PlaceholderText.gameObject.SetActive(false);
-        var highScores = localHighScores.Scores;
-        InsertHighScores(highScores);
+        InsertHighScores(localHighScores.Scores);
     }
 
     private void InsertHighScores(IEnumerable<HighScore> highScores)

@@ -15,7 +15,7 @@ public class NetworkService
 	{
 		var url = new UriBuilder(BaseUri)
 		{
-			Path = $"/api/GetHighScores"
+			Path = "/api/GetHighScores"
 		};
 
 		// Yields the inner coroutine, so the callback runs before this coroutine ends.
@@ -26,7 +26,7 @@ public class NetworkService
 	{
 		var url = new UriBuilder(BaseUri)
 		{
-			Path = $"/api/PostHighScore"
+			Path = "/api/PostHighScore"
 		};
 
 		string json = JsonConvert.SerializeObject(highScore);

@@ -116,7 +116,7 @@ public class PlayerInput : MonoBehaviour
         StopAll();
         Vector2 moveVal = input.Get<Vector2>();
 
-        body.linearVelocity = new Vector2(moveVal.x, moveVal.y) * Speed;
+        body.linearVelocity = moveVal * Speed;
         // Facing flips only for positive x; moving left, vertically or stopping all reset the
         // sprite to its unflipped scale, e.g. (1.5, 1.5).
         transform.localScale = moveVal.x > 0 ? new Vector2(-farmerScale, farmerScale) : new Vector2(farmerScale, farmerScale);

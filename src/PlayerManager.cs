@@ -44,8 +44,7 @@ public class PlayerManager : MonoBehaviour, IGameManager
 	{
 		set
 		{
-			string message = value ? "Paused" : "Unpaused";
-			Debug.Log(message);
+			Debug.Log(value ? "Paused" : "Unpaused");
 			// A time scale of zero freezes anything driven by scaled time, including coroutines
 			// waiting on scaled seconds.
 			Time.timeScale = value ? 0 : 1;

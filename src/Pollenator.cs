@@ -37,7 +37,7 @@ public class Pollenator : MonoBehaviour
 
         foreach (var grower in growers)
         {
-            var center = grower.GetComponent<SpriteRenderer>().bounds.center;;
+            var center = grower.GetComponent<SpriteRenderer>().bounds.center;
 
             if (zone.Contains(center))
             {

@@ -26,7 +26,7 @@ public class RushOrderBanner : MonoBehaviour
         // DecrementQuantityRemaining.
         quantityRemaining = rushOrder.QuantityRequired;
         var (nameText, quantityText, timeText) = GetTexts();
-        nameText.text = $"{rushOrder.GanjaName}";
+        nameText.text = rushOrder.GanjaName;
         quantityText.text = $"x{rushOrder.QuantityRequired}";
         timeText.text = $"{rushOrder.SecondsRemaining}";
     }
@@ -47,7 +47,7 @@ public class RushOrderBanner : MonoBehaviour
     public void SetFulfilledText(RushOrder rushOrder)
     {
         var (nameText, quantityText, timeText) = GetTexts();
-        nameText.text = $"{rushOrder.GanjaName}";
+        nameText.text = rushOrder.GanjaName;
         nameText.color = Color.darkGreen;
         quantityText.text = $"x{rushOrder.QuantityRequired}";
         quantityText.color = Color.darkGreen;
