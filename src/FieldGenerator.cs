@@ -11,7 +11,8 @@ public class FieldGenerator : MonoBehaviour
     public IEnumerable<GameObject> Mounds => this.mounds;
 
     /// <summary>
-    /// Even rows hold two outer mounds and odd rows three inner ones, so four rows give ten mounds.
+    /// Even rows hold two outer mounds and odd rows three inner ones, so the three rows give seven
+    /// mounds.
     /// </summary>
     public void Default()
     {
@@ -21,7 +22,7 @@ public class FieldGenerator : MonoBehaviour
         {
             if (i % 2 == 0)
             {
-                for (var x = 0; x <= 1; x++)
+                for (var x = 0; x < Constants.ColumnOuterXs.Length; x++)
                 {
                     this.CreateMound().transform.position =
                         new Vector2(Constants.ColumnOuterXs[x], Constants.RowYs[i]);
@@ -29,10 +30,10 @@ public class FieldGenerator : MonoBehaviour
             }
             else
             {
-                for (var y = 0; y <= 2; y++)
+                for (var x = 0; x < Constants.ColumnInnerXs.Length; x++)
                 {
                     this.CreateMound().transform.position =
-                        new Vector2(Constants.ColumnInnerXs[y], Constants.RowYs[i]);
+                        new Vector2(Constants.ColumnInnerXs[x], Constants.RowYs[i]);
                 }
             }
         }
